@@ -85,12 +85,12 @@ namespace PMPEditor
 		}
 
 		/// <summary>
-		/// Builds a one-column matrix with Length rows. The Matrix constructor reads a 3x3 block,
-		/// so this only works if Length is at least 3.
+		/// Puts item i at [i, 0] of the matrix and zero everywhere else. The Matrix constructor
+		/// reads a 3x3 block, so Length must be at least 3.
 		/// </summary>
 		public static implicit operator Matrix(Vector vec)
 		{
-			float[,] items = new float[vec.Length, 1];
+			float[,] items = new float[vec.Length, 3];
 
 			for (int i = 0; i < vec.Length; i++)
 			{

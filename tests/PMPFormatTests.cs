@@ -41,6 +41,15 @@ namespace PMPEditor.Tests
             Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6, 7, 2 }, saved.PMPRoutes[1].Points.Single().ExtraParams);
         }
 
+        [Fact]
+        public void Vector_ConvertsToAMatrix_AndVectorsMakeARoute()
+        {
+            // Column i of the matrix starts with item i; all else is zero.
+            Matrix matrix = new Vector(1f, 2f, 3f);
+            Assert.Equal("(1, 0, 0), (2, 0, 0), (3, 0, 0)", matrix.ToString());
+            Assert.Equal(new[] { "(1, 2, 3)", "(4, 5, 6)" }, new PMPRoute(new Vector(1f, 2f, 3f), new Vector(4f, 5f, 6f)).Points.Select(point => point.ToString()));
+        }
+
         private static byte[] Patched(int offset, int size, long value)
         {
             byte[] file = SampleFile.Build();
