@@ -21,6 +21,10 @@ namespace PMPEditor
         private System.Windows.Forms.ToolStripMenuItem fileToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem openToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem saveToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem editToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem addObjectToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem addRouteToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem duplicateToolStripMenuItem;
         private System.Windows.Forms.SplitContainer splitContainer1;
         private System.Windows.Forms.TreeView treeView1;
         private System.Windows.Forms.PropertyGrid propertyGrid1;
@@ -96,6 +100,70 @@ namespace PMPEditor
             RefreshTree(propertyGrid1.SelectedObject);
         }
 
+        private void treeView1_BeforeLabelEdit(object sender, NodeLabelEditEventArgs e)
+        {
+            // Only routes have names to edit.
+            e.CancelEdit = !(e.Node.Tag is PMPRoute);
+        }
+
+        private void treeView1_AfterLabelEdit(object sender, NodeLabelEditEventArgs e)
+        {
+            // A null label means the edit ended without a change.
+            if (e.Label == null)
+            {
+                return;
+            }
+            if (!PMPRoute.StringValidity(e.Label))
+            {
+                e.CancelEdit = true;
+                MessageBox.Show(this, "A route's name must not be blank, and must take at most 16 bytes in Shift-JIS.", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+            ((PMPRoute)e.Node.Tag).Name = e.Label;
+        }
+
+        private void addObjectToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            // The new object joins the group of the selected group or object node, else group 0.
+            object selected = treeView1.SelectedNode?.Tag;
+            ushort groupID = 0;
+            if (selected is HexUShort selectedGroup)
+            {
+                groupID = selectedGroup;
+            }
+            else if (selected is PMPObject selectedObject)
+            {
+                groupID = selectedObject.groupID;
+            }
+            PMPObject pmpObject = new PMPObject(0, groupID);
+            pmpFormat.PMPObjects.Add(pmpObject);
+            RefreshTree(pmpObject);
+        }
+
+        private void addRouteToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            PMPRoute route = new PMPRoute("New Route", 0);
+            pmpFormat.PMPRoutes.Add(route);
+            RefreshTree(route);
+        }
+
+        private void duplicateToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            object selected = treeView1.SelectedNode?.Tag;
+            if (selected is PMPObject selectedObject)
+            {
+                PMPObject copy = selectedObject.Clone();
+                pmpFormat.PMPObjects.Add(copy);
+                RefreshTree(copy);
+            }
+            else if (selected is PMPRoute selectedRoute)
+            {
+                PMPRoute copy = selectedRoute.Clone();
+                pmpFormat.PMPRoutes.Add(copy);
+                RefreshTree(copy);
+            }
+        }
+
         private void openToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (openFileDialog1.ShowDialog(this) != DialogResult.OK)
@@ -144,6 +212,10 @@ namespace PMPEditor
             this.fileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.openToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.saveToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.editToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.addObjectToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.addRouteToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.duplicateToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.splitContainer1 = new System.Windows.Forms.SplitContainer();
             this.treeView1 = new System.Windows.Forms.TreeView();
             this.propertyGrid1 = new System.Windows.Forms.PropertyGrid();
@@ -159,7 +231,8 @@ namespace PMPEditor
             // menuStrip1
             // 
             this.menuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.fileToolStripMenuItem});
+            this.fileToolStripMenuItem,
+            this.editToolStripMenuItem});
             this.menuStrip1.Location = new System.Drawing.Point(0, 0);
             this.menuStrip1.Name = "menuStrip1";
             this.menuStrip1.Size = new System.Drawing.Size(784, 24);
@@ -187,6 +260,33 @@ namespace PMPEditor
             this.saveToolStripMenuItem.Text = "&Save...";
             this.saveToolStripMenuItem.Click += new System.EventHandler(this.saveToolStripMenuItem_Click);
             // 
+            // editToolStripMenuItem
+            // 
+            this.editToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.addObjectToolStripMenuItem,
+            this.addRouteToolStripMenuItem,
+            this.duplicateToolStripMenuItem});
+            this.editToolStripMenuItem.Name = "editToolStripMenuItem";
+            this.editToolStripMenuItem.Text = "&Edit";
+            // 
+            // addObjectToolStripMenuItem
+            // 
+            this.addObjectToolStripMenuItem.Name = "addObjectToolStripMenuItem";
+            this.addObjectToolStripMenuItem.Text = "Add &Object";
+            this.addObjectToolStripMenuItem.Click += new System.EventHandler(this.addObjectToolStripMenuItem_Click);
+            // 
+            // addRouteToolStripMenuItem
+            // 
+            this.addRouteToolStripMenuItem.Name = "addRouteToolStripMenuItem";
+            this.addRouteToolStripMenuItem.Text = "Add &Route";
+            this.addRouteToolStripMenuItem.Click += new System.EventHandler(this.addRouteToolStripMenuItem_Click);
+            // 
+            // duplicateToolStripMenuItem
+            // 
+            this.duplicateToolStripMenuItem.Name = "duplicateToolStripMenuItem";
+            this.duplicateToolStripMenuItem.Text = "&Duplicate";
+            this.duplicateToolStripMenuItem.Click += new System.EventHandler(this.duplicateToolStripMenuItem_Click);
+            // 
             // splitContainer1
             // 
             this.splitContainer1.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -202,11 +302,14 @@ namespace PMPEditor
             // 
             this.treeView1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.treeView1.HideSelection = false;
+            this.treeView1.LabelEdit = true;
             this.treeView1.Location = new System.Drawing.Point(0, 0);
             this.treeView1.Name = "treeView1";
             this.treeView1.Size = new System.Drawing.Size(260, 537);
             this.treeView1.TabIndex = 0;
             this.treeView1.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeView1_AfterSelect);
+            this.treeView1.BeforeLabelEdit += new System.Windows.Forms.NodeLabelEditEventHandler(this.treeView1_BeforeLabelEdit);
+            this.treeView1.AfterLabelEdit += new System.Windows.Forms.NodeLabelEditEventHandler(this.treeView1_AfterLabelEdit);
             // 
             // propertyGrid1
             // 

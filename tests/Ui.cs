@@ -38,6 +38,37 @@ namespace PMPEditor.Tests
         }
 
         /// <summary>
+        /// Clicks the menu item labelled text, leaving out its ampersand.
+        /// </summary>
+        public static void Click(Form form, string text)
+        {
+            ToolStripMenuItem[] menus = form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().ToArray();
+            menus.SelectMany(menu => menu.DropDownItems.OfType<ToolStripMenuItem>()).Single(item => item.Text.Replace("&", "") == text).PerformClick();
+        }
+
+        /// <summary>
+        /// Runs action, closing each message box it shows, and counts them.
+        /// </summary>
+        public static int MessagesShownBy(Action action)
+        {
+            int shown = 0;
+            using (Timer timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (Form message in Application.OpenForms.Cast<Form>().Where(form => form.Modal).ToList())
+                    {
+                        shown++;
+                        message.Close();
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return shown;
+        }
+
+        /// <summary>
         /// Runs Program.Main with args, checks the main window once it is idle, then closes it.
         /// </summary>
         public static void RunProgram(string[] args, Action<MainForm> check)
