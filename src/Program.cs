@@ -34,17 +34,26 @@ namespace PMPEditor
 		}
 
 		/// <summary>
-		/// Every assembly that fails to resolve gets the embedded WiiHexEdit library back, whatever
-		/// name was requested.
+		/// The embedded WiiHexEdit library, loaded on its first request.
+		/// </summary>
+		private static Assembly wiiHexEdit;
+
+		/// <summary>
+		/// A request for WiiHexEdit gets the embedded library back, loaded once; any other name is left
+		/// to the runtime.
 		/// </summary>
 		private static Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
 		{
+			if (new AssemblyName(args.Name).Name != "WiiHexEdit")
+				return null;
+			if (wiiHexEdit != null)
+				return wiiHexEdit;
 			using (Stream input = Assembly.GetExecutingAssembly().GetManifestResourceStream("PMPEditor.WiiHexEdit.dll")) {
 				byte[] buffer = new byte[input.Length];
 				// A single Read call may return fewer bytes than asked for. The return value is
 				// not checked.
 				input.Read(buffer, 0, buffer.Length);
-				return Assembly.Load(buffer); // This loads the dll in a byte array. 
+				return wiiHexEdit = Assembly.Load(buffer); // This loads the dll in a byte array. 
 				// Loading the dll this way keeps the dll in memory instead of writing the dll to the desk and than deleting it when the application closes
 			}
 		}

@@ -38,6 +38,8 @@ namespace PMPEditor.Tests
             MethodInfo resolve = typeof(MainForm).Assembly.EntryPoint.DeclaringType.GetMethod("CurrentDomain_AssemblyResolve", BindingFlags.NonPublic | BindingFlags.Static);
             Assembly wiiHexEdit = (Assembly)resolve.Invoke(null, new object[] { null, new ResolveEventArgs("WiiHexEdit") });
             Assert.NotNull(wiiHexEdit.GetType("WiiHexEdit.ParameterConverter"));
+            Assert.Same(wiiHexEdit, resolve.Invoke(null, new object[] { null, new ResolveEventArgs("WiiHexEdit, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null") }));
+            Assert.Null(resolve.Invoke(null, new object[] { null, new ResolveEventArgs("PMPEditor.resources, Version=1.0.0.0, Culture=de, PublicKeyToken=null") }));
         }
 
         [Fact]
