@@ -69,16 +69,16 @@ namespace PMPEditor
             uint objectDataOffset = ParameterConverter.GetUInt(buffer, 0x44);
             uint routeDataOffset = ParameterConverter.GetUInt(buffer, 0x48);
 
-            if (objectDataOffset != ((objectCount * 0x58) + HEADER_LENGTH))
+            if (objectDataOffset != ((objectCount * PMPObject.OBJECT_LENGTH) + HEADER_LENGTH))
             {
                 throw new PMPFormatException("The amount of objects in the file doesn't match the file's offsets.");
             }
-            if (routeDataOffset != ((routeCount * 0x20) + objectDataOffset))
+            if (routeDataOffset != ((routeCount * PMPRoute.ROUTE_LENGTH) + objectDataOffset))
             {
                 throw new PMPFormatException("The amount of routes in the file doesn't match the file's offsets.");
             }
             // Exact equality rejects trailing bytes as well as truncated files.
-            if (buffer.Length != ((pointCount * 0x14) + routeDataOffset))
+            if (buffer.Length != ((pointCount * PMPPoint.POINT_LENGTH) + routeDataOffset))
             {
                 throw new PMPFormatException("The amount of points in the file doesn't match the file's offsets.");
             }
@@ -89,7 +89,7 @@ namespace PMPEditor
 
             for (int i = 0; i < objectCount; i++)
             {
-                PMPObjects[i] = new PMPObject(buffer.Skip((i * 0x58) + HEADER_LENGTH).Take(0x58).ToArray());
+                PMPObjects[i] = new PMPObject(buffer.Skip((i * PMPObject.OBJECT_LENGTH) + HEADER_LENGTH).Take(PMPObject.OBJECT_LENGTH).ToArray());
             }
 
             // Points follow the route records, so they start at routeDataOffset plus the route
@@ -98,7 +98,7 @@ namespace PMPEditor
 
             for (int i = 0; i < routeCount; i++)
             {
-                PMPRoutes[i] = new PMPRoute(buffer.Skip((int)((i * 0x20) + objectDataOffset)).Take(0x20).ToArray(), pointBuffer);
+                PMPRoutes[i] = new PMPRoute(buffer.Skip((int)((i * PMPRoute.ROUTE_LENGTH) + objectDataOffset)).Take(PMPRoute.ROUTE_LENGTH).ToArray(), pointBuffer);
             }
         }
 
@@ -109,15 +109,15 @@ namespace PMPEditor
         public byte[] ToByteArray()
         {
             int objectCount = PMPObjects.Count;
-            int objectDataLength = (0x58 * objectCount);
+            int objectDataLength = (PMPObject.OBJECT_LENGTH * objectCount);
             byte[] objectData = new byte[objectDataLength];
             for (int i = 0; i < objectCount; i++)
             {
-                PMPObjects[i].ToByteArray().CopyTo(objectData, (0x58 * i));
+                PMPObjects[i].ToByteArray().CopyTo(objectData, (PMPObject.OBJECT_LENGTH * i));
             }
 
             int routeCount = PMPRoutes.Count;
-            int routeDataLength = (0x20 * routeCount);
+            int routeDataLength = (PMPRoute.ROUTE_LENGTH * routeCount);
             byte[] routeData = new byte[routeDataLength];
             
             List<PMPPoint> allPoints = new List<PMPPoint>();
@@ -127,16 +127,16 @@ namespace PMPEditor
             ushort pointID = 0;
             for (int i = 0; i < routeCount; i++)
             {
-                PMPRoutes[i].ToByteArray(ref pointID).CopyTo(routeData, (0x20 * i));
+                PMPRoutes[i].ToByteArray(ref pointID).CopyTo(routeData, (PMPRoute.ROUTE_LENGTH * i));
                 allPoints.AddRange(PMPRoutes[i].Points);
             }
 
             int pointCount = allPoints.Count;
-            int pointDataLength = (0x14 * pointCount);
+            int pointDataLength = (PMPPoint.POINT_LENGTH * pointCount);
             byte[] pointData = new byte[pointDataLength];            
             for (int i = 0; i < pointCount; i++)
             {
-                allPoints[i].ToByteArray().CopyTo(pointData, (0x14 * i));
+                allPoints[i].ToByteArray().CopyTo(pointData, (PMPPoint.POINT_LENGTH * i));
             }
 
             int objectDataOffset = HEADER_LENGTH;
