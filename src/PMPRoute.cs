@@ -69,13 +69,13 @@ namespace PMPEditor
 				// All 16 bytes are decoded, so trailing zero padding in a short name stays in the
 				// string.
 				this.Name = JPN_ENCODING.GetString(buffer, 8, 16);
-				ushort pointbegin = ParameterConverter.GetUShort(buffer, 26);
+				ushort pointBegin = ParameterConverter.GetUShort(buffer, 26);
 				// Example: if the start is 5 and the count is 3, points 5, 6 and 7 are read, each
 				// 20 bytes from offset index*20.
-				int pointEnd = pointbegin + ParameterConverter.GetUShort(buffer, 0);
+				int pointEnd = pointBegin + ParameterConverter.GetUShort(buffer, 0);
 				this.Points = new List<PMPPoint>();
 
-				for (int index = pointbegin; index < pointEnd; index++)
+				for (int index = pointBegin; index < pointEnd; index++)
 				{
 					this.Points.Add(new PMPPoint(pointData.Skip(index * PMPPoint.POINT_LENGTH).Take(PMPPoint.POINT_LENGTH).ToArray()));
 				}
